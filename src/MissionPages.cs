@@ -1,4 +1,3 @@
-using GameSparks.Api.Messages;
 using I2.Loc;
 using System;
 using UnityEngine;

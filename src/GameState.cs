@@ -1,0 +1,11 @@
+public enum GameState
+{
+    TitleScreen,
+    Setup,
+    Intro,
+    Cabin,
+    Started,
+    Paused,
+    Died,
+    GameOver
+}

@@ -1,0 +1,7 @@
+public enum MissionType
+{
+    Always,
+    Never,
+    Passed,
+    UpgradeLevel
+}

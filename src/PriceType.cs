@@ -1,0 +1,8 @@
+public enum PriceType
+{
+    Blood,
+    Tokens,
+    Money,
+    PaymentAd,
+    SampleAd
+}

@@ -1,0 +1,6 @@
+public class Reward
+{
+    public int Blood;
+
+    public int Tokens;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The item categories of one shop page, one tab each.
+/// </summary>
+public class ShopPageDefinition
+{
+    public string[] Categories;
+}

@@ -1,0 +1,24 @@
+public enum VariableType
+{
+    MissionDistance,
+    MissionTime,
+    Distance,
+    Time,
+    Blood,
+    SpellPickups,
+    HealthPickups,
+    Rate,
+    WeaponPickups,
+    AmmoPickups,
+    WeaponPickupTypes,
+    AmmoPickupTypes,
+    Revives,
+    Damage,
+    Charms,
+    CharmTypes,
+    MissionDeadites,
+    Deadites,
+    MissionBruteDeadites,
+    BruteDeadites,
+    WitchKills
+}
