@@ -574,7 +574,12 @@ public static class Scene
     private static void describe(GameObject content, StringBuilder screen)
     {
         var texts = content.GetComponentsInChildren<Text>().Where(t => !string.IsNullOrEmpty(t.text) && !t.GetComponentInParent<Button>()).Select(t => t.text.Trim());
-        var buttons = content.GetComponentsInChildren<Button>().Select(b => b.interactable ? b.name : "(" + b.name + ")");
+        var buttons = content.GetComponentsInChildren<Button>().Select(b =>
+        {
+            string text = string.Join(" ", b.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t != "" && t != b.name));
+            string name = text == "" ? b.name : b.name + " \"" + text + "\"";
+            return b.interactable ? name : "(" + name + ")";
+        });
         screen.AppendLine(" " + string.Join(" | ", texts) + (buttons.Any() ? " ; buttons: " + string.Join(", ", buttons) : ""));
     }
 }

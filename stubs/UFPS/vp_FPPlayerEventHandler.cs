@@ -3,13 +3,14 @@ using UnityEngine;
 
 /// <summary>
 /// Register binds a target's OnValue_Pause, OnAttempt_SetWeapon and OnStart_Dead members (whichever
-/// it has) to the events below; Unregister drops that target's bindings.
+/// it has) to these events; Unregister drops them. The events are readonly, so a copy of the
+/// component gets its own.
 /// </summary>
 public class vp_FPPlayerEventHandler : MonoBehaviour
 {
-    public vp_Value<bool> Pause = new vp_Value<bool>("Pause");
-    public vp_Attempt<int> SetWeapon = new vp_Attempt<int>("SetWeapon");
-    public vp_Activity Dead = new vp_Activity("Dead");
+    public readonly vp_Value<bool> Pause = new vp_Value<bool>("Pause");
+    public readonly vp_Attempt<int> SetWeapon = new vp_Attempt<int>("SetWeapon");
+    public readonly vp_Activity Dead = new vp_Activity("Dead");
 
     public void Register(object target)
     {
