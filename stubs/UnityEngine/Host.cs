@@ -102,7 +102,6 @@ namespace UnityEngine
             Resources.UnloadUnusedAssets();
             AudioSource.delayed.Clear();
             Time.real = Time.scaled = 0;
-            Time.frames = 0;
             Time.timeScale = 1;
             QuitRequested = false;
         }
