@@ -473,8 +473,8 @@ public static class Scene
 
     /// <summary>
     /// Follows a dotted path of fields and properties from the type (static) or from the scene's
-    /// object of that type; the last name is a method to call or, with one argument and no such
-    /// method, a field or property to set.
+    /// object of that type; the last name is a method to call or, with no such method, a field or
+    /// property to read, or with one argument to set.
     /// </summary>
     private static object invoke(string typeName, string path, string[] args)
     {
@@ -505,14 +505,20 @@ public static class Scene
             return method.Invoke(target, values);
         }
 
-        MemberInfo setter = type.GetMember(name, any)[0];
-        if (setter is FieldInfo field)
+        MemberInfo last = type.GetMember(name, any)[0];
+        FieldInfo field = last as FieldInfo;
+        PropertyInfo property = last as PropertyInfo;
+        if (args.Length == 0)
+        {
+            return field != null ? field.GetValue(target) : property.GetValue(target);
+        }
+        if (field != null)
         {
             field.SetValue(target, convert(args[0], field.FieldType));
         }
         else
         {
-            ((PropertyInfo)setter).SetValue(target, convert(args[0], ((PropertyInfo)setter).PropertyType));
+            property.SetValue(target, convert(args[0], property.PropertyType));
         }
         return null;
     }

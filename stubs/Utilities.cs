@@ -1,9 +1,5 @@
-// Stand-in for the device utilities plugin.
+// Stand-in for the device utilities plugin: ad tracking is never limited.
 public static class Utilities
 {
-    /// <summary>Whether the device limits ad tracking: never here.</summary>
-    public static bool IsAdTrackingLimited()
-    {
-        return false;
-    }
+    public static bool IsAdTrackingLimited() => false;
 }

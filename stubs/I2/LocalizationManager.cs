@@ -9,8 +9,8 @@ namespace I2.Loc
         private static Dictionary<string, string> terms;
 
         /// <summary>
-        /// The English text of the term, from the TextAsset "I2Languages" (header "Term,English"; each
-        /// line split at its first comma), loaded once; null for a missing term.
+        /// The term's English text from the TextAsset "I2Languages" (header line, then each line split
+        /// at its first comma), loaded once; null for a missing term.
         /// </summary>
         public static string GetTranslation(string term)
         {
@@ -29,8 +29,7 @@ namespace I2.Loc
                     }
                 }
             }
-            string translation;
-            return term != null && terms.TryGetValue(term, out translation) ? translation : null;
+            return term != null && terms.TryGetValue(term, out string text) ? text : null;
         }
     }
 }

@@ -13,10 +13,9 @@ namespace I2.Loc
         public string mTerm;
         public UnityEvent LocalizeEvent = new UnityEvent();
 
-        /// <summary>Setting the term localizes at once.</summary>
         public string Term
         {
-            get { return mTerm; }
+            get => mTerm;
             set
             {
                 mTerm = value;
@@ -29,10 +28,6 @@ namespace I2.Loc
             OnLocalize();
         }
 
-        /// <summary>
-        /// MainTranslation = the term's translation, then LocalizeEvent runs, then the Text on this
-        /// GameObject shows MainTranslation. Without a term nothing happens.
-        /// </summary>
         public void OnLocalize(bool Force = false)
         {
             if (string.IsNullOrEmpty(mTerm))

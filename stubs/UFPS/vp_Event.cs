@@ -37,7 +37,7 @@ public abstract class vp_Event
         bindings.RemoveAll(b => ReferenceEquals(b.Target, target));
     }
 
-    /// <summary>A copy, oldest binding first, so callbacks may rebind.</summary>
+    /// <summary>A copy, oldest first, so callbacks may rebind.</summary>
     protected List<Delegate[]> Bound()
     {
         return bindings.ConvertAll(b => b.Calls);

@@ -2,9 +2,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Register binds a target's OnValue_Pause, OnAttempt_SetWeapon and OnStart_Dead members (whichever
-/// it has) to these events; Unregister drops them. The events are readonly, so a copy of the
-/// component gets its own.
+/// Register binds a target's OnValue_Pause, OnAttempt_SetWeapon and OnStart_Dead (whichever it
+/// has) to these events; Unregister drops them. Readonly, so a copied component gets its own.
 /// </summary>
 public class vp_FPPlayerEventHandler : MonoBehaviour
 {
@@ -14,22 +13,15 @@ public class vp_FPPlayerEventHandler : MonoBehaviour
 
     public void Register(object target)
     {
-        foreach (vp_Event e in Events())
-        {
-            e.Bind(target);
-        }
+        Pause.Bind(target);
+        SetWeapon.Bind(target);
+        Dead.Bind(target);
     }
 
     public void Unregister(object target)
     {
-        foreach (vp_Event e in Events())
-        {
-            e.Unbind(target);
-        }
-    }
-
-    private vp_Event[] Events()
-    {
-        return new vp_Event[] { Pause, SetWeapon, Dead };
+        Pause.Unbind(target);
+        SetWeapon.Unbind(target);
+        Dead.Unbind(target);
     }
 }
