@@ -30,7 +30,6 @@ public static class Scene
 
         GameObject player = root(roots, "Player");
         player.AddComponent<vp_FPPlayerEventHandler>();
-        player.AddComponent<vp_FPPlayerDamageHandler>();
         player.AddComponent<vp_FPWeaponHandler>();
         fill(player.AddComponent<Player>());
         child(player, "Camera").AddComponent<UFPSCamera>();
