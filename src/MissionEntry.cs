@@ -7,6 +7,7 @@ using UnityEngine.UI;
 public class MissionEntry : MonoBehaviour
 {
     public Text Text;
+    public Image Icon;
     public SkipCost Skip;
     public GameObject RateButton;
     public GameObject CompleteMark;
@@ -29,6 +30,7 @@ public class MissionEntry : MonoBehaviour
         this.mission = mission;
         string key = mission.Type == MissionType.Passed ? mission.Variable.Type.ToString() : mission.Type.ToString();
         Text.text = string.Format(Translate.Text("Missions/" + key), mission.Variable.Value);
+        Icon.sprite = SpellBook.GetMissionSprite(mission);
 
         Skip.Populate(mission.Accomplished ? null : mission.SkipPrice);
         RateButton.SetActive(!mission.Accomplished && mission.Variable.Type == VariableType.Rate);
