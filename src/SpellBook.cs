@@ -124,7 +124,7 @@ public class SpellBook : WindowBase
 
     public void EnableButtons()
     {
-        ScoresButton.interactable = true;
+        ScoresButton.interactable = MissionManager.CurrentMissionSet > 1;
     }
 
     public void onBackButton()
