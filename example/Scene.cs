@@ -109,6 +109,7 @@ public static class Scene
         MissionEntry entry = fill(child(prefabs, "Entry").AddComponent<MissionEntry>());
         skipCost(entry.Skip);
         entry.RateButton.AddComponent<Button>();
+        entry.CompleteMark.AddComponent<Text>().text = "Complete";
         Host.Register("Missions/Entry", entry.gameObject);
     }
 
@@ -189,10 +190,8 @@ public static class Scene
         buildSpellBook(roots);
 
         Achievements achievements = window<Achievements>(roots, "Achievements");
-        scores(panel(achievements));
+        achievements.FriendsOnly = scores(panel(achievements), achievements.OnToggleFriends);
         button(panel(achievements), "BackButton", achievements.onBackButton);
-        achievements.FriendsOnly = child(panel(achievements), "FriendsOnly");
-        button(achievements.FriendsOnly, "Friends", achievements.OnToggleFriends);
 
         LikeDialog like = fill(window<LikeDialog>(roots, "LikeDialog"), panel("LikeDialog", roots));
         button(panel(like), "Like", like.OnClick);
@@ -241,14 +240,23 @@ public static class Scene
         board.EntryPrefab = Resources.Load<GameObject>("Missions/Entry").GetComponent<MissionEntry>();
         board.Achieved = new[] { clip("Achieved 0"), clip("Achieved 1"), clip("Achieved 2") };
         board.AwardButton.onClick.AddListener(pages.OnCollect);
+        board.AwardButtonContentReady.transform.SetParent(board.AwardButton.transform, false);
+        board.AwardButtonContentIncomplete.transform.SetParent(board.AwardButton.transform, false);
+        label(board.AwardButtonContentReady, "Label", "Collect the reward");
+        label(board.AwardButtonContentIncomplete, "Label", "Complete the set");
         fill(pages);
-        button(book.Missions, "MissionsButton", book.OnMissionsClicked);
+        pages.ActiveIfIncomplete.transform.SetParent(pages.CollectButton.transform, false);
+        pages.ActiveIfCompleted.transform.SetParent(pages.CollectButton.transform, false);
+        pages.ContinueButtonText.transform.SetParent(pages.ActiveIfIncomplete.transform, false);
+        pages.CollectButtonText.transform.SetParent(pages.ActiveIfCompleted.transform, false);
+        button(panel(book), "MissionsButton", book.OnMissionsClicked);
         book.DebugSkipButton.GetComponent<Button>().onClick.AddListener(pages.OnDebugSkip);
         pages.PreviousButton.AddComponent<Button>().onClick.AddListener(pages.ScrollLeft);
         pages.NextButton.AddComponent<Button>().onClick.AddListener(pages.ScrollRight);
         pages.CollectButton.onClick.AddListener(pages.OnCollect);
         pages.ContinueButtonText.GetComponent<Text>().text = "Continue";
         pages.CollectButtonText.GetComponent<Text>().text = "Collect";
+        label(pages.ComingSoon, "Label", "Coming soon");
         var localised = new Dictionary<Text, UnityAction>
         {
             { pages.MissionIndicator, pages.LocaliseMissionTitle }, { pages.TotalDistance, pages.LocaliseMissionDistance },
@@ -264,23 +272,29 @@ public static class Scene
         }
 
         ScorePages scorePages = book.Achievements.AddComponent<ScorePages>();
-        scores(book.Achievements);
-        scorePages.FriendsOnly = child(book.Achievements, "FriendsOnly");
-        button(scorePages.FriendsOnly, "Friends", scorePages.OnToggleFriends);
+        scorePages.FriendsOnly = scores(book.Achievements, scorePages.OnToggleFriends);
         book.Achievements.SetActive(false);
     }
 
     /// <summary>
-    /// The friends toggle and a leaderboard per stat.
+    /// The friends filter (its toggle, and a button that flips it as a tap would) and a leaderboard
+    /// per stat.
     /// </summary>
-    private static void scores(GameObject parent)
+    private static GameObject scores(GameObject parent, UnityAction onToggle)
     {
-        child(parent, "Toggle").AddComponent<Toggle>();
+        GameObject friends = child(parent, "FriendsOnly");
+        Toggle toggle = child(friends, "Toggle").AddComponent<Toggle>();
+        button(friends, "Friends", () =>
+        {
+            toggle.isOn = !toggle.isOn;
+            onToggle();
+        });
         foreach (string stat in new[] { "Distance", "Time", "Kills", "BruteKills", "Blood" })
         {
             Leaderboard board = fill(child(parent, stat + "Board").AddComponent<Leaderboard>());
             board.Stat = stat;
         }
+        return friends;
     }
 
     private static T dialog<T>(List<GameObject> roots, string name) where T : Dialog
