@@ -151,6 +151,10 @@ public static class Scene
         {
             WindowBase w = window<WindowBase>(roots, menu);
             label(panel(w), "Title", menu);
+            if (menu == "SettingsMenu")
+            {
+                button(panel(w), "BackButton", Menu.HideSettingsMenu);
+            }
         }
         roots.First(r => r.name == "StartMenu").AddComponent<AudioSource>();
 

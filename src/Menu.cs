@@ -40,6 +40,11 @@ public static class Menu
         show("SettingsMenu", closeAction);
     }
 
+    public static void HideSettingsMenu()
+    {
+        hide("SettingsMenu");
+    }
+
     private static void show(string name, Action closeAction)
     {
         WindowBase window = WindowBase.GetWindow(name);
