@@ -64,6 +64,7 @@ public static class GameData
         {
             dailyRewardDay = -1;
         }
+        dailyRewardIndex = 0;
         SampledWeapon = null;
         OfferedWeapon = null;
     }

@@ -18,7 +18,8 @@ public static class Game
     private static StringWriter log = new StringWriter();
 
     /// <summary>
-    /// seed runs on the fresh server and settings, before the scene loads.
+    /// Rolls of chance fail unless a test sets the chance. seed runs on the fresh server and
+    /// settings, before the scene loads.
     /// </summary>
     public static void Start(string launcher = null, Action seed = null)
     {
@@ -26,6 +27,7 @@ public static class Game
         {
             settings[i].SetValue(null, defaults[i]);
         }
+        GameSettings.ReviveAdChance = GameSettings.SampleAdChance = GameSettings.LikeAdChance = 0;
         GameServer.Reset();
         AdManager.VideoReady = true;
         IAPManager.Instance = new IAPManager();
