@@ -74,7 +74,7 @@ public class SpellBookTests
         Game.Start();
         Assert.True(M(1, 1).Accomplished && !M(1, 2).Accomplished);
         Do("ShowIntro", "wait 10", "StartGame", "wait 2", "Die", "wait 1", "Revive", "wait 6", "Pause", "EnterCabin", "wait 2", "call SpellBook Show false");
-        Has("Mission 1 | 29 m | 0:05 |");
+        Has("Mission 1 | 30 m | 0:06 |");
         Has("AwardButton \"Collect the reward\", CollectButton \"Collect\"");
         Do("call MissionPages OnCollect");
         Has("blood 50, tokens 10");

@@ -17,7 +17,7 @@ namespace UnityEngine
         private static readonly Dictionary<Type, MethodInfo[]> methodCache = new Dictionary<Type, MethodInfo[]>();
         private const int Awake = 0, OnEnable = 1, Start = 2, Update = 3, OnDisable = 4, OnDestroy = 5, OnPause = 6;
 
-        public static float Step { get; set; } = 1f / 30;
+        public static float Step { get; set; } = 1f / 32;
 
         public static bool QuitRequested { get; set; }
 
