@@ -134,10 +134,11 @@ public static class MissionManager
         if (activeIndex >= 0)
         {
             MissionSet set = sets[activeIndex];
+            RunningGameState rgs = UnityEngine.Object.FindObjectOfType<RunningGameState>();
             GameTransaction transaction = null;
             foreach (Mission mission in set.Missions)
             {
-                if (!mission.Accomplished && holds(mission, set))
+                if (!mission.Accomplished && holds(mission, set, rgs))
                 {
                     if (transaction == null)
                     {
@@ -181,14 +182,14 @@ public static class MissionManager
         revives++;
     }
 
-    private static bool holds(Mission mission, MissionSet set)
+    private static bool holds(Mission mission, MissionSet set, RunningGameState rgs)
     {
         switch (mission.Type)
         {
             case MissionType.Always:
                 return true;
             case MissionType.Passed:
-                return value(mission.Variable.Type, set) >= mission.Variable.Value;
+                return value(mission.Variable.Type, set, rgs) >= mission.Variable.Value;
             case MissionType.UpgradeLevel:
                 Item item = GameData.GetItem(mission.ItemId);
                 return item != null && item.CurrentLevel >= mission.Variable.Value;
@@ -201,9 +202,8 @@ public static class MissionManager
     /// Run variables come from the last run's RunningGameState, Mission* ones from the set's
     /// totals. Variables with no source here stay 0.
     /// </summary>
-    private static float value(VariableType type, MissionSet set)
+    private static float value(VariableType type, MissionSet set, RunningGameState rgs)
     {
-        RunningGameState rgs = UnityEngine.Object.FindObjectOfType<RunningGameState>();
         switch (type)
         {
             case VariableType.Distance: return rgs ? rgs.Distance : 0;
