@@ -25,6 +25,11 @@ public class GameImplementation : UFPSBehaviour, GameInterface
     private bool paused;
     private float elapsed;
 
+    /// <summary>
+    /// The run's state of the mode last unloaded, carried on by the next mode's Prepare(true).
+    /// </summary>
+    private static RunningGameState carried;
+
     public void Initialise()
     {
         running = false;
@@ -34,6 +39,7 @@ public class GameImplementation : UFPSBehaviour, GameInterface
     public void Cleanup()
     {
         running = false;
+        carried = State;
     }
 
     public bool ShowPickups()
@@ -48,9 +54,20 @@ public class GameImplementation : UFPSBehaviour, GameInterface
 
     /// <summary>
     /// A fresh visit un-pauses the world, so the cabin's timers and sounds run until a game begins.
+    /// A run carried on after a level switch takes over the old mode's figures.
     /// </summary>
     public void Prepare(bool continuing)
     {
+        if (continuing && State && carried && carried != State)
+        {
+            State.Distance = carried.Distance;
+            State.GameTime = carried.GameTime;
+            State.GameKills = carried.GameKills;
+            State.BruteGameKills = carried.BruteGameKills;
+            State.Blooddrops = carried.Blooddrops;
+        }
+        carried = null;
+
         if (!continuing)
         {
             eventHandler.Pause.Set(false);

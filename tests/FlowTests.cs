@@ -52,14 +52,16 @@ public class FlowTests
     }
 
     [Fact]
-    public void SwitchLevelKeepsHealth()
+    public void SwitchLevelKeepsHealthAndRun()
     {
         Game.Start();
-        Game.Run("ShowIntro", "wait 10", "StartGame", "call vp_FPPlayerDamageHandler Damage 3", "SwitchLevel", "wait 3");
+        Game.Run("ShowIntro", "wait 10", "StartGame", "wait 2", "call vp_FPPlayerDamageHandler Damage 3", "SwitchLevel", "call vp_FPPlayerDamageHandler Damage 200", "wait 3");
         Assert.Equal("ModeWitch", Modes);
-        Assert.Equal(7, Object.FindObjectOfType<vp_FPPlayerDamageHandler>().m_CurrentHealth);
-        Game.Run("SwitchLevel", "wait 3");
+        Assert.StartsWith("state Started", Game.Screen);
+        Assert.Equal((7, 15), (Object.FindObjectOfType<vp_FPPlayerDamageHandler>().m_CurrentHealth, Run.Distance));
+        Game.Run("SwitchLevel", "wait 3", "Die", "wait 6.2");
         Assert.Equal("ModeRunning", Modes);
+        Assert.Contains("results 20 m, 4 s", Game.Log);
     }
 
     [Fact]

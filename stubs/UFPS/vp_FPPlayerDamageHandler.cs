@@ -13,10 +13,15 @@ public class vp_FPPlayerDamageHandler : MonoBehaviour
 
     /// <summary>
     /// The hit that takes health from above 0 to 0 or below starts the scene's Dead event; further
-    /// hits while health stays at or below 0 do not.
+    /// hits while health stays at or below 0 do not. An invincible player takes no damage.
     /// </summary>
     public void Damage(float damage)
     {
+        Player player = GetComponent<Player>();
+        if (player && player.Invincible)
+        {
+            return;
+        }
         bool wasAlive = m_CurrentHealth > 0f;
         m_CurrentHealth -= damage;
         if (wasAlive && m_CurrentHealth <= 0f)
