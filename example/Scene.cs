@@ -88,7 +88,9 @@ public static class Scene
             {
                 impl.Cabin = fill(child(game, "Cabin").AddComponent<Cabin>());
                 Button door = button(impl.Cabin.gameObject, "DoorTrigger", impl.Cabin.OnDoorClicked);
-                impl.Cabin.Buttons = new[] { door, impl.Cabin.Nailgun.AddComponent<Button>() };
+                Button nailgun = impl.Cabin.Nailgun.AddComponent<Button>();
+                nailgun.onClick.AddListener(impl.Cabin.OnNailgunClicked);
+                impl.Cabin.Buttons = new[] { door, nailgun };
             }
             Host.Register(mode + "/Game", game);
             Host.Register(mode + "/Skybox", new Material { name = mode + "Skybox" });

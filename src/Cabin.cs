@@ -21,6 +21,16 @@ public class Cabin : MonoBehaviour
         GameLoop.ExecuteCommand(GameCommand.StartGame);
     }
 
+    /// <summary>
+    /// The nailgun prop ends the tutorial that points at it and opens the shop on the nailgun.
+    /// </summary>
+    public void OnNailgunClicked()
+    {
+        StopSound();
+        Tutorials.Hide();
+        ShopWindow.ShowNailgun(StartSound);
+    }
+
     public void StopSound()
     {
         Ambience.Stop();

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -24,6 +25,12 @@ public class CabinTests
         Game.Run("ShowIntro", "wait 10");
         Assert.Contains("NailgunTutorial4\nwindow CabinHUD (top):  ; buttons: (StoreSign), (SettingButton), (SpellBookOpen), (HealthPacks), (DeaditeOff), (RabbitsFoot), (FBomb)\ncabin:  ; buttons: Nailgun, (DoorTrigger)", Game.Screen);
         Assert.True(find<CabinHUD>().SpellBookButtonOpen.GetComponent<AudioSource>().isPlaying);
+        find<Cabin>().Nailgun.GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("window ShopWindow (top): Revolver", Game.Screen);
+        Game.Run("key Escape");
+        Assert.Contains("tutorial: RunTutorial\nwindow CabinHUD (top)", Game.Screen);
+        Assert.EndsWith("cabin:  ; buttons: (Nailgun), DoorTrigger", Game.Screen);
+        Assert.True(find<Cabin>().Ambience.isPlaying);
     }
 
     [Fact]
