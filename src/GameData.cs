@@ -192,7 +192,8 @@ public static class GameData
 
     /// <summary>
     /// Offers a weapon trial: the forced weapon, or, when sampling is allowed here and the roll
-    /// passes, a random locked weapon. The callback tells whether it was sampled.
+    /// passes, a random locked weapon, while a sampling video is ready. The callback tells whether
+    /// it was sampled.
     /// </summary>
     public static void SampleWeapon(Action<bool> callback, string force)
     {
@@ -210,7 +211,7 @@ public static class GameData
             }
         }
 
-        if (item == null)
+        if (item == null || !AdManager.HasSamplingVideo())
         {
             if (callback != null) callback(false);
             return;

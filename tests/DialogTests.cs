@@ -64,6 +64,12 @@ public class DialogTests
     public void SampleCardAndDismiss()
     {
         Game.Start();
+        AdManager.VideoReady = false;
+        bool? sampled = null;
+        GameData.SampleWeapon(result => sampled = result, "WP_NAILGUN");
+        Assert.False(sampled);
+        Assert.DoesNotContain("SampleDialog", Game.Screen);
+        AdManager.VideoReady = true;
         Game.Run("call GameData SampleWeapon null WP_BOOMSTICK", "call SampleDialog OnDismiss");
         Assert.Contains("window SampleDialog (top): Boomstick | Locked ; buttons: Cost \"Try\"", Game.Screen);
         Game.Run("wait 1.1", "call SampleDialog OnDismiss", "wait 0.1");
