@@ -161,7 +161,8 @@ public static class MissionManager
     }
 
     /// <summary>
-    /// Adds the finished run to the active set's totals, then processes the missions.
+    /// Adds the finished run to the active set's totals, then processes the missions. The revives
+    /// count for that run alone.
     /// </summary>
     public static void Stop()
     {
@@ -175,6 +176,7 @@ public static class MissionManager
             set.TotalBruteKills += rgs.BruteGameKills;
         }
         Process();
+        revives = 0;
     }
 
     public static void NotifyRevive()

@@ -80,12 +80,14 @@ public class SpellBookTests
         Has("blood 50, tokens 10");
         Has("Mission 2 |");
         Has("(ScoresButton)");
-        Assert.True(M(2, 2).Accomplished && !M(2, 1).Accomplished);
+        Assert.False(M(2, 2).Accomplished || M(2, 1).Accomplished);
         Do(L);
         Has("Brutes ; buttons: NextButton, CollectButton \"Continue\"");
         Do("call MissionPages OnCollect");
         No("window SpellBook");
         Assert.Equal(1, MissionManager.CurrentMissionSet);
+        Do("StartGame", "wait 1", "Die", "wait 1", "Revive", "wait 3", "Pause", "EnterCabin", "wait 2");
+        Assert.True(M(2, 2).Accomplished);
     }
 
     [Fact]
