@@ -76,14 +76,11 @@ public static class GameServer
     }
 
     /// <summary>
-    /// The posted results for a stat, best first. There are no other players, so no friends.
+    /// The posted results for a stat, best first. The one account is the player's own, so friends
+    /// only lists the same results.
     /// </summary>
     public static List<int> Scores(string stat, bool friendsOnly)
     {
-        if (friendsOnly)
-        {
-            return new List<int>();
-        }
         return results.Select(r => r[stat]).OrderByDescending(v => v).ToList();
     }
 

@@ -118,11 +118,12 @@ public class SpellBookTests
     [Fact]
     public void ScoresAndFriendsFilter()
     {
-        Game.Start(null, () => { Seed("facebookLinked")(); GameServer.PostResults(30, 6, 2, 1, 4); });
+        Game.Start(null, () => { Seed("facebookLinked")(); GameServer.PostResults(30, 6, 2, 1, 4); GameServer.PostResults(40, 5, 0, 0, 9); });
+        string both = "(top): Distance: 1. 40, 2. 30 | Time: 1. 6, 2. 5 | Kills: 1. 2, 2. 0 | BruteKills: 1. 1, 2. 0 | Blood: 1. 9, 2. 4 ; buttons: Friends";
         Do("call Achievements Show");
-        Has("(top): Distance: 1. 30 | Time: 1. 6 | Kills: 1. 2 | BruteKills: 1. 1 | Blood: 1. 4 ; buttons: Friends");
+        Has(both);
         Do("set Achievements toggle.isOn true", "call Achievements OnToggleFriends");
-        Has("(top): Distance: | Time: | Kills:");
+        Has(both);
         Do("call Achievements onBackButton");
         No("Achievements");
     }
