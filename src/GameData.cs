@@ -24,7 +24,7 @@ public static class GameData
 
     /// <summary>
     /// Reads the items and applies the account's "itemStates.&lt;id&gt;.Locked/CurrentLevel" and
-    /// "dailyReward" properties.
+    /// "dailyReward" and "dailyRewardIndex" properties.
     /// </summary>
     public static void Load(Dictionary<string, int> properties)
     {
@@ -64,7 +64,7 @@ public static class GameData
         {
             dailyRewardDay = -1;
         }
-        dailyRewardIndex = 0;
+        properties.TryGetValue("dailyRewardIndex", out dailyRewardIndex);
         SampledWeapon = null;
         OfferedWeapon = null;
     }
@@ -178,6 +178,7 @@ public static class GameData
             transaction.BloodAdjustment(reward.Blood);
             transaction.TokenAdjustment(reward.Tokens);
             transaction.AddCustomProperty("dailyReward", day);
+            transaction.AddCustomProperty("dailyRewardIndex", dailyRewardIndex + 1);
             transaction.Execute(false, (bool success) =>
             {
                 if (success)

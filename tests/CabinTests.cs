@@ -89,6 +89,10 @@ public class CabinTests
         GameData.OfferedWeapon = GameData.GetItem("WP_CHAINSAW");
         Game.Run("call MessageDialog OnOk", "wait 1.5");
         Assert.Equal(20, GameData.Blood);
+        Game.Seed("dailyReward=0");
+        new GameObject("Login").AddComponent<GameAccount>();
+        Game.Run("call GameData DailyReward null", "call MessageDialog OnOk");
+        Assert.Equal(50, GameData.Blood);
         Assert.Contains("SpecialOfferDialog (top): Chainsaw", Game.Screen);
         Game.Run("call SpecialOfferDialog OnDismiss", "wait 1.5");
         Assert.True(raycaster.enabled);

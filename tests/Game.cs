@@ -41,6 +41,15 @@ public static class Game
     }
 
     /// <summary>
+    /// Sets the server account's properties, each given as "path=value" ("blood" and "tokens" are
+    /// the balances).
+    /// </summary>
+    public static void Seed(params string[] pairs)
+    {
+        GameServer.Update(pairs.Select(p => p.Split('=')[0]).ToList(), pairs.Select(p => int.Parse(p.Split('=')[1])).ToList(), 0, 0, false, out _, out _);
+    }
+
+    /// <summary>
     /// Runs the commands and gives back what they printed.
     /// </summary>
     public static string Run(params string[] commands)
