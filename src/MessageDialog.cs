@@ -78,8 +78,8 @@ public class MessageDialog : WindowBase
 
     protected override void onCancelWindow()
     {
-        Button cancel = ButtonCancel.GetComponentInChildren<Button>(true);
-        Button ok = ButtonOk.GetComponentInChildren<Button>(true);
+        Button cancel = ButtonCancel.GetComponentInChildren<Button>();
+        Button ok = ButtonOk.GetComponentInChildren<Button>();
         // Back prefers the cancel button, then ok. If neither is active, nothing happens.
         if (cancel.gameObject.activeInHierarchy && cancel.onClick != null) {
             cancel.onClick.Invoke();

@@ -112,7 +112,7 @@ namespace UnityEngine
             var list = new List<Component>();
             foreach (Transform t in roots)
             {
-                Collect(t.go, false, list, true);
+                Collect(t.go, false, list, false);
             }
             return list;
         }
@@ -130,9 +130,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        /// <summary>
+        /// The components of g and its children, depth-first. Unless all, inactive ones are skipped,
+        /// but for those of the top object the search is made on.
+        /// </summary>
         internal static void Collect(GameObject g, bool all, List<Component> list, bool top)
         {
-            if (all || (top ? g.activeInHierarchy : g.self))
+            if (all || top || g.activeInHierarchy)
             {
                 list.AddRange(g.comps);
                 foreach (Transform k in g.tr.kids)
