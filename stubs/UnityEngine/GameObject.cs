@@ -7,10 +7,8 @@ namespace UnityEngine
 {
     public class GameObject : Object
     {
-        internal readonly List<Component> comps = new List<Component>();
-        internal readonly RectTransform tr = new RectTransform();
-        internal bool self = true;
-        internal bool dying;
+        internal readonly List<Component> components = new List<Component>();
+        internal bool destroying;
 
         public GameObject(string name) : this(name, true)
         {
@@ -19,27 +17,27 @@ namespace UnityEngine
         internal GameObject(string name, bool atRoot)
         {
             this.name = name;
-            tr.go = this;
-            comps.Add(tr);
+            transform = new RectTransform { gameObject = this };
+            components.Add(transform);
             if (atRoot)
             {
-                Host.roots.Add(tr);
+                Host.roots.Add(transform);
             }
         }
 
-        public Transform transform => tr;
+        public Transform transform { get; }
 
         public GameObject gameObject => this;
 
-        public bool activeSelf => self;
+        public bool activeSelf { get; internal set; } = true;
 
-        public bool activeInHierarchy => !dying && self && (tr.par == null || tr.par.go.activeInHierarchy);
+        public bool activeInHierarchy => !destroying && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
-            if (self != value)
+            if (activeSelf != value)
             {
-                self = value;
+                activeSelf = value;
                 Host.Sync(this);
             }
         }
@@ -48,32 +46,32 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            var c = (Component)Activator.CreateInstance(type, true);
-            foreach (var f in SerializedFields(type))
+            var component = (Component)Activator.CreateInstance(type, true);
+            foreach (var field in SerializedFields(type))
             {
-                Type t = f.FieldType;
-                if (f.GetValue(c) != null)
+                Type fieldType = field.FieldType;
+                if (field.GetValue(component) != null)
                 {
                     continue;
                 }
-                if (t.IsArray)
+                if (fieldType.IsArray)
                 {
-                    f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+                    field.SetValue(component, Array.CreateInstance(fieldType.GetElementType(), 0));
                 }
-                else if ((t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || typeof(Events.UnityEvent).IsAssignableFrom(t))
+                else if ((fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>)) || typeof(Events.UnityEvent).IsAssignableFrom(fieldType))
                 {
-                    f.SetValue(c, Activator.CreateInstance(t, true));
+                    field.SetValue(component, Activator.CreateInstance(fieldType, true));
                 }
             }
-            c.go = this;
-            comps.Add(c);
-            Host.Sync(c);
-            return c;
+            component.gameObject = this;
+            components.Add(component);
+            Host.Sync(component);
+            return component;
         }
 
         public T GetComponent<T>()
         {
-            T[] all = Host.OfType<T>(comps);
+            T[] all = Host.OfType<T>(components);
             return all.Length > 0 ? all[0] : default;
         }
 
@@ -96,12 +94,12 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>()
         {
-            for (Transform t = tr; t != null; t = t.par)
+            for (Transform current = transform; current != null; current = current.parent)
             {
-                T c = t.go.GetComponent<T>();
-                if (c != null)
+                T component = current.gameObject.GetComponent<T>();
+                if (component != null)
                 {
-                    return c;
+                    return component;
                 }
             }
             return default;
@@ -110,33 +108,32 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        internal GameObject go;
         internal bool awoken;
         internal bool live;
         internal bool started;
         internal bool dead;
 
-        public GameObject gameObject => go;
+        public GameObject gameObject { get; internal set; }
 
-        public Transform transform => go.tr;
+        public Transform transform => gameObject.transform;
 
         public override string name
         {
-            get { return go.name; }
-            set { go.name = value; }
+            get { return gameObject.name; }
+            set { gameObject.name = value; }
         }
 
-        public T GetComponent<T>() => go.GetComponent<T>();
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 
-        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
 
-        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
 
         /// <summary>Called when the component starts or stops being enabled and active.</summary>
         internal virtual void Turned(bool on)
@@ -146,38 +143,34 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal Transform par;
-        internal readonly List<Transform> kids = new List<Transform>();
+        internal Transform parent;
+        internal readonly List<Transform> children = new List<Transform>();
 
-        public Transform parent => par;
+        public int childCount => children.Count;
 
-        public int childCount => kids.Count;
-
-        public Transform GetChild(int index) => kids[index];
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
+        public Transform GetChild(int index) => children[index];
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            if (ReferenceEquals(par, parent))
+            if (ReferenceEquals(this.parent, parent))
             {
                 return;
             }
-            (par == null ? Host.roots : par.kids).Remove(this);
-            par = parent;
-            (par == null ? Host.roots : par.kids).Add(this);
-            Host.Sync(go);
+            (this.parent == null ? Host.roots : this.parent.children).Remove(this);
+            this.parent = parent;
+            (parent == null ? Host.roots : parent.children).Add(this);
+            Host.Sync(gameObject);
         }
 
         public void DetachChildren()
         {
-            foreach (Transform k in kids.ToArray())
+            foreach (Transform child in children.ToArray())
             {
-                k.SetParent(null);
+                child.SetParent(null, true);
             }
         }
 
-        public IEnumerator GetEnumerator() => kids.ToArray().GetEnumerator();
+        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public class RectTransform : Transform
@@ -186,16 +179,16 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        internal bool on = true;
+        internal bool isEnabled = true;
 
         public bool enabled
         {
-            get { return on; }
+            get { return isEnabled; }
             set
             {
-                if (on != value)
+                if (isEnabled != value)
                 {
-                    on = value;
+                    isEnabled = value;
                     Host.Sync(this);
                 }
             }

@@ -17,7 +17,7 @@ namespace UnityEngine
         private static readonly Dictionary<Type, MethodInfo[]> methodCache = new Dictionary<Type, MethodInfo[]>();
         private const int Awake = 0, OnEnable = 1, Start = 2, Update = 3, OnDisable = 4, OnDestroy = 5, OnPause = 6;
 
-        public static float Step { get; set; } = 1f / 32;
+        public static float Step { get; } = 1f / 32;
 
         public static bool QuitRequested { get; set; }
 
@@ -25,34 +25,33 @@ namespace UnityEngine
         {
             Time.frames++;
             Time.real += Step;
-            Time.scaled += Step * Time.timeScale;
             down.Clear();
             down.UnionWith(pressed);
             pressed.Clear();
             List<Component> scene = Scene();
-            foreach (Component c in scene)
+            foreach (Component component in scene)
             {
-                if (c.live && !c.started)
+                if (component.live && !component.started)
                 {
-                    c.started = true;
-                    Send(c, Start, null);
+                    component.started = true;
+                    Send(component, Start, null);
                 }
             }
-            foreach (Component c in scene)
+            foreach (Component component in scene)
             {
-                if (c.live && c.started)
+                if (component.live && component.started)
                 {
-                    Send(c, Update, null);
+                    Send(component, Update, null);
                 }
             }
-            foreach (Coroutine co in routines.ToArray())
+            foreach (Coroutine coroutine in routines.ToArray())
             {
-                if (!co.dead && !(co.wait is WWW w && !w.isDone))
+                if (!coroutine.dead && !(coroutine.wait is WWW download && !download.isDone))
                 {
-                    Advance(co);
+                    Advance(coroutine);
                 }
             }
-            routines.RemoveAll(co => co.dead);
+            routines.RemoveAll(coroutine => coroutine.dead);
             AudioSource.Tick();
             for (int i = 0; i < pending.Count; i++)
             {
@@ -74,24 +73,24 @@ namespace UnityEngine
 
         public static void SendApplicationPause(bool paused)
         {
-            foreach (Component c in Scene())
+            foreach (Component component in Scene())
             {
-                if (c.live)
+                if (component.live)
                 {
-                    Send(c, OnPause, new object[] { paused });
+                    Send(component, OnPause, new object[] { paused });
                 }
             }
         }
 
-        public static List<GameObject> Roots() => roots.ConvertAll(t => t.go).FindAll(g => g);
+        public static List<GameObject> Roots() => roots.ConvertAll(root => root.gameObject).FindAll(gameObject => gameObject);
 
         public static void Register(string path, Object asset) => Resources.registered[path] = asset;
 
         public static void Reset()
         {
-            foreach (Transform t in roots.ToArray())
+            foreach (Transform root in roots.ToArray())
             {
-                Kill(t.go);
+                Kill(root.gameObject);
             }
             roots.Clear();
             pending.Clear();
@@ -101,7 +100,7 @@ namespace UnityEngine
             Resources.registered.Clear();
             Resources.UnloadUnusedAssets();
             AudioSource.delayed.Clear();
-            Time.real = Time.scaled = 0;
+            Time.real = 0;
             Time.timeScale = 1;
             QuitRequested = false;
         }
@@ -110,9 +109,9 @@ namespace UnityEngine
         internal static List<Component> Scene()
         {
             var list = new List<Component>();
-            foreach (Transform t in roots)
+            foreach (Transform root in roots)
             {
-                Collect(t.go, false, list, false);
+                Collect(root.gameObject, false, list, false);
             }
             return list;
         }
@@ -120,11 +119,11 @@ namespace UnityEngine
         internal static T[] OfType<T>(List<Component> list)
         {
             var found = new List<T>();
-            foreach (Component c in list)
+            foreach (Component component in list)
             {
-                if (c is T t)
+                if (component is T match)
                 {
-                    found.Add(t);
+                    found.Add(match);
                 }
             }
             return found.ToArray();
@@ -134,115 +133,119 @@ namespace UnityEngine
         /// The components of g and its children, depth-first. Unless all, inactive ones are skipped,
         /// but for those of the top object the search is made on.
         /// </summary>
-        internal static void Collect(GameObject g, bool all, List<Component> list, bool top)
+        /// <summary>
+        /// The components of gameObject and its children, depth-first. Unless all, inactive ones are
+        /// skipped, but for those of the top object that the search is made on.
+        /// </summary>
+        internal static void Collect(GameObject gameObject, bool all, List<Component> list, bool top)
         {
-            if (all || top || g.activeInHierarchy)
+            if (all || top || gameObject.activeInHierarchy)
             {
-                list.AddRange(g.comps);
-                foreach (Transform k in g.tr.kids)
+                list.AddRange(gameObject.components);
+                foreach (Transform child in gameObject.transform.children)
                 {
-                    Collect(k.go, all, list, false);
+                    Collect(child.gameObject, all, list, false);
                 }
             }
         }
 
         /// <summary>Brings the lifecycle of a GameObject's hierarchy up to date (Awake, OnEnable, OnDisable).</summary>
-        internal static void Sync(GameObject g)
+        internal static void Sync(GameObject gameObject)
         {
-            foreach (Component c in g.comps.ToArray())
+            foreach (Component component in gameObject.components.ToArray())
             {
-                Sync(c);
+                Sync(component);
             }
-            foreach (Transform k in g.tr.kids.ToArray())
+            foreach (Transform child in gameObject.transform.children.ToArray())
             {
-                Sync(k.go);
+                Sync(child.gameObject);
             }
         }
 
-        internal static void Sync(Component c)
+        internal static void Sync(Component component)
         {
-            if (c.destroyed)
+            if (component.destroyed)
             {
                 return;
             }
-            if (!c.awoken && !c.dead && c.go.activeInHierarchy)
+            if (!component.awoken && !component.dead && component.gameObject.activeInHierarchy)
             {
-                c.awoken = true;
-                Send(c, Awake, null);
+                component.awoken = true;
+                Send(component, Awake, null);
             }
-            bool active = !c.dead && c.go.activeInHierarchy;
-            bool on = c.awoken && active && (!(c is Behaviour b) || b.on);
-            if (on != c.live)
+            bool active = !component.dead && component.gameObject.activeInHierarchy;
+            bool turnedOn = component.awoken && active && (!(component is Behaviour behaviour) || behaviour.isEnabled);
+            if (turnedOn != component.live)
             {
-                c.live = on;
-                c.Turned(on);
-                Send(c, on ? OnEnable : OnDisable, null);
+                component.live = turnedOn;
+                component.Turned(turnedOn);
+                Send(component, turnedOn ? OnEnable : OnDisable, null);
             }
-            if (!active && c is MonoBehaviour m)
+            if (!active && component is MonoBehaviour script)
             {
-                StopRoutines(m);
+                StopRoutines(script);
             }
         }
 
         internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (!owner || !owner.go.activeInHierarchy)
+            if (!owner || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogWarning("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine };
-            routines.Add(co);
-            Advance(co);
-            return co;
+            var coroutine = new Coroutine { owner = owner, routine = routine };
+            routines.Add(coroutine);
+            Advance(coroutine);
+            return coroutine;
         }
 
         internal static void StopRoutines(MonoBehaviour owner)
         {
-            foreach (Coroutine co in routines)
+            foreach (Coroutine coroutine in routines)
             {
-                if (ReferenceEquals(co.owner, owner))
+                if (ReferenceEquals(coroutine.owner, owner))
                 {
-                    co.dead = true;
+                    coroutine.dead = true;
                 }
             }
         }
 
-        private static void Advance(Coroutine co)
+        private static void Advance(Coroutine coroutine)
         {
             try
             {
-                if (co.routine.MoveNext())
+                if (coroutine.routine.MoveNext())
                 {
-                    co.wait = co.routine.Current;
+                    coroutine.wait = coroutine.routine.Current;
                 }
                 else
                 {
-                    co.dead = true;
+                    coroutine.dead = true;
                 }
             }
-            catch (Exception e)
+            catch (Exception exception)
             {
-                co.dead = true;
-                Console.Out.WriteLine(e);
+                coroutine.dead = true;
+                Console.Out.WriteLine(exception);
             }
         }
 
-        private static void Send(Component c, int message, object[] args)
+        private static void Send(Component component, int message, object[] args)
         {
-            Type type = c.GetType();
+            Type type = component.GetType();
             if (!methodCache.TryGetValue(type, out MethodInfo[] found))
             {
                 found = new MethodInfo[messages.Length];
                 for (int i = 0; i < messages.Length; i++)
                 {
-                    for (Type t = type; t != null && found[i] == null; t = t.BaseType)
+                    for (Type current = type; current != null && found[i] == null; current = current.BaseType)
                     {
-                        foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        foreach (MethodInfo method in current.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         {
-                            if (m.Name == messages[i] && m.GetParameters().Length == (i == OnPause ? 1 : 0))
+                            if (method.Name == messages[i] && method.GetParameters().Length == (i == OnPause ? 1 : 0))
                             {
-                                found[i] = m;
+                                found[i] = method;
                                 break;
                             }
                         }
@@ -252,11 +255,11 @@ namespace UnityEngine
             }
             try
             {
-                found[message]?.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
+                found[message]?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
-            catch (Exception e)
+            catch (Exception exception)
             {
-                Console.Out.WriteLine(e);
+                Console.Out.WriteLine(exception);
             }
         }
 
@@ -266,58 +269,55 @@ namespace UnityEngine
             {
                 return;
             }
-            if (obj is GameObject g)
+            if (obj is GameObject gameObject)
             {
-                g.dying = true;
-                Sync(g);
-                End(g);
-                (g.tr.par == null ? roots : g.tr.par.kids).Remove(g.tr);
-                g.tr.par = null;
+                gameObject.destroying = true;
+                Sync(gameObject);
+                End(gameObject);
+                (gameObject.transform.parent == null ? roots : gameObject.transform.parent.children).Remove(gameObject.transform);
+                gameObject.transform.parent = null;
             }
-            else if (obj is Component c)
+            else if (obj is Component component)
             {
-                c.dead = true;
-                Sync(c);
-                End(c);
-                c.go.comps.Remove(c);
+                component.dead = true;
+                Sync(component);
+                End(component);
+                component.gameObject.components.Remove(component);
             }
             obj.destroyed = true;
         }
 
-        private static void End(GameObject g)
+        private static void End(GameObject gameObject)
         {
-            foreach (Component c in g.comps.ToArray())
+            foreach (Component component in gameObject.components.ToArray())
             {
-                End(c);
+                End(component);
             }
-            foreach (Transform k in g.tr.kids.ToArray())
+            foreach (Transform child in gameObject.transform.children.ToArray())
             {
-                End(k.go);
+                End(child.gameObject);
             }
-            g.destroyed = true;
+            gameObject.destroyed = true;
         }
 
-        private static void End(Component c)
+        private static void End(Component component)
         {
-            if (c.awoken && !c.destroyed)
+            if (component.awoken && !component.destroyed)
             {
-                Send(c, OnDestroy, null);
+                Send(component, OnDestroy, null);
             }
-            c.destroyed = true;
+            component.destroyed = true;
         }
     }
 
     public static class Time
     {
-        internal static double scaled;
         internal static double real;
         internal static int frames;
 
         public static float deltaTime => Host.Step * timeScale;
 
         public static float unscaledDeltaTime => Host.Step;
-
-        public static float time => (float)scaled;
 
         public static float realtimeSinceStartup => (float)real;
 

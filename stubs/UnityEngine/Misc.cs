@@ -7,11 +7,11 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random rng = new System.Random();
+        private static readonly System.Random generator = new System.Random();
 
-        public static float value => (float)rng.NextDouble();
+        public static float value => (float)generator.NextDouble();
 
-        public static int Range(int min, int max) => min < max ? rng.Next(min, max) : min;
+        public static int Range(int min, int max) => min < max ? generator.Next(min, max) : min;
 
         public static float Range(float min, float max) => min + (max - min) * value;
     }
@@ -34,8 +34,6 @@ namespace UnityEngine
         public static void Log(object message) => Console.Out.WriteLine(message);
 
         public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + message);
-
-        public static void LogError(object message) => Console.Out.WriteLine("Error: " + message);
     }
 
     public static class Application
@@ -86,7 +84,7 @@ namespace UnityEngine
         /// <summary>A registered asset, else a TextAsset from Resources/&lt;path&gt;.&lt;ext&gt; beside the program.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            if (registered.TryGetValue(path, out Object o) && o is T found && o)
+            if (registered.TryGetValue(path, out Object registeredAsset) && registeredAsset is T found && registeredAsset)
             {
                 return found;
             }
@@ -96,13 +94,13 @@ namespace UnityEngine
             }
             if (!texts.TryGetValue(path, out TextAsset asset))
             {
-                string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
+                string directory = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path) ?? "");
                 string file = Path.GetFileName(path);
-                foreach (string f in Directory.Exists(dir) ? Directory.GetFiles(dir, file + ".*") : new string[0])
+                foreach (string candidate in Directory.Exists(directory) ? Directory.GetFiles(directory, file + ".*") : new string[0])
                 {
-                    if (Path.GetFileNameWithoutExtension(f) == file)
+                    if (Path.GetFileNameWithoutExtension(candidate) == file)
                     {
-                        asset = texts[path] = new TextAsset { name = file, text = File.ReadAllText(f) };
+                        asset = texts[path] = new TextAsset { name = file, text = File.ReadAllText(candidate) };
                         break;
                     }
                 }
@@ -124,9 +122,7 @@ namespace UnityEngine
 
     public class ShaderVariantCollection : Object
     {
-        public bool isWarmedUp { get; private set; }
-
-        public void WarmUp() => isWarmedUp = true;
+        public void WarmUp() => Debug.Log("Shaders warmed up: " + name);
     }
 
     public class Sprite : Object
@@ -141,25 +137,13 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
 
-        public int width { get; private set; }
-
-        public int height { get; private set; }
-
-        /// <summary>Takes the size from a PNG's IHDR header; false (and no change) if not a PNG.</summary>
+        /// <summary>False if the data is not a PNG (its signature and IHDR header).</summary>
         public bool LoadImage(byte[] data, bool markNonReadable)
         {
-            byte[] sig = { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82 };
-            if (data == null || data.Length < 24 || !new ReadOnlySpan<byte>(data, 0, 16).SequenceEqual(sig))
-            {
-                return false;
-            }
-            width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-            height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-            return true;
+            byte[] signature = { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82 };
+            return data != null && data.Length >= 24 && new ReadOnlySpan<byte>(data, 0, 16).SequenceEqual(signature);
         }
     }
 
@@ -182,8 +166,8 @@ namespace UnityEngine
         {
             get
             {
-                var t = new Texture2D(2, 2);
-                return data != null && t.LoadImage(data, true) ? t : null;
+                var texture = new Texture2D(2, 2);
+                return data != null && texture.LoadImage(data, true) ? texture : null;
             }
         }
     }
@@ -251,12 +235,12 @@ namespace UnityEngine
 
         internal static void Tick()
         {
-            foreach (AudioSource a in delayed.ToArray())
+            foreach (AudioSource source in delayed.ToArray())
             {
-                if (a.startAt <= Time.real + 1e-6)
+                if (source.startAt <= Time.real + 1e-6)
                 {
-                    delayed.Remove(a);
-                    a.playing = true;
+                    delayed.Remove(source);
+                    source.playing = true;
                 }
             }
         }

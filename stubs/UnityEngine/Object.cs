@@ -15,21 +15,16 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        private string nm = "";
 
         private static readonly Dictionary<Type, List<FieldInfo>> fieldCache = new Dictionary<Type, List<FieldInfo>>();
 
-        public virtual string name
-        {
-            get { return nm; }
-            set { nm = value; }
-        }
+        public virtual string name { get; set; } = "";
 
         public static bool operator ==(Object a, Object b)
         {
-            bool an = a is null || a.destroyed;
-            bool bn = b is null || b.destroyed;
-            return an || bn ? an && bn : ReferenceEquals(a, b);
+            bool aIsNull = a is null || a.destroyed;
+            bool bIsNull = b is null || b.destroyed;
+            return aIsNull || bIsNull ? aIsNull && bIsNull : ReferenceEquals(a, b);
         }
 
         public static bool operator !=(Object a, Object b)
@@ -37,9 +32,9 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
+        public static implicit operator bool(Object obj)
         {
-            return !(o is null) && !o.destroyed;
+            return !(obj is null) && !obj.destroyed;
         }
 
         /// <summary>Same object, or null compared with a destroyed object.</summary>
@@ -63,19 +58,19 @@ namespace UnityEngine
             {
                 var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
                 var sources = new List<Component>();
-                GameObject src = original as GameObject ?? ((Component)(Object)original).gameObject;
-                GameObject copy = CloneTree(src, null, map, sources);
-                copy.name = src.name + "(Clone)";
-                foreach (Component c in sources)
+                GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+                GameObject copy = CloneTree(source, null, map, sources);
+                copy.name = source.name + "(Clone)";
+                foreach (Component component in sources)
                 {
-                    Component d = (Component)map[c];
-                    foreach (FieldInfo f in SerializedFields(c.GetType()))
+                    Component copied = (Component)map[component];
+                    foreach (FieldInfo field in SerializedFields(component.GetType()))
                     {
-                        f.SetValue(d, MapValue(f.GetValue(c), map));
+                        field.SetValue(copied, MapValue(field.GetValue(component), map));
                     }
-                    if (c is Behaviour b)
+                    if (component is Behaviour behaviour)
                     {
-                        ((Behaviour)d).on = b.on;
+                        ((Behaviour)copied).isEnabled = behaviour.isEnabled;
                     }
                 }
                 Host.roots.Add(copy.transform);
@@ -110,72 +105,72 @@ namespace UnityEngine
             return Host.OfType<T>(Host.Scene());
         }
 
-        private static GameObject CloneTree(GameObject src, Transform parent, Dictionary<object, object> map, List<Component> sources)
+        private static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map, List<Component> sources)
         {
-            var g = new GameObject(src.name, false);
-            g.self = src.self;
-            map[src] = g;
-            map[src.transform] = g.transform;
+            var clone = new GameObject(source.name, false);
+            clone.activeSelf = source.activeSelf;
+            map[source] = clone;
+            map[source.transform] = clone.transform;
             if (parent != null)
             {
-                g.tr.par = parent;
-                parent.kids.Add(g.tr);
+                clone.transform.parent = parent;
+                parent.children.Add(clone.transform);
             }
-            foreach (Component c in src.comps)
+            foreach (Component component in source.components)
             {
-                if (c is Transform)
+                if (component is Transform)
                 {
                     continue;
                 }
-                var d = (Component)Activator.CreateInstance(c.GetType(), true);
-                d.go = g;
-                g.comps.Add(d);
-                map[c] = d;
-                sources.Add(c);
+                var copied = (Component)Activator.CreateInstance(component.GetType(), true);
+                copied.gameObject = clone;
+                clone.components.Add(copied);
+                map[component] = copied;
+                sources.Add(component);
             }
-            foreach (Transform k in src.tr.kids)
+            foreach (Transform child in source.transform.children)
             {
-                CloneTree(k.go, g.tr, map, sources);
+                CloneTree(child.gameObject, clone.transform, map, sources);
             }
-            return g;
+            return clone;
         }
 
-        private static object MapValue(object v, Dictionary<object, object> map)
+        private static object MapValue(object value, Dictionary<object, object> map)
         {
-            if (v is Object)
+            if (value is Object)
             {
-                return map.TryGetValue(v, out object c) ? c : v;
+                return map.TryGetValue(value, out object copied) ? copied : value;
             }
-            if (v is UnityEvent e)
+            if (value is UnityEvent unityEvent)
             {
-                var copy = (UnityEvent)Activator.CreateInstance(e.GetType(), true);
-                foreach (UnityAction a in e.calls)
+                var copy = (UnityEvent)Activator.CreateInstance(unityEvent.GetType(), true);
+                foreach (UnityAction call in unityEvent.calls)
                 {
-                    copy.calls.Add(a.Target != null && map.TryGetValue(a.Target, out object t)
-                        ? (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), t, a.Method)
-                        : a);
+                    copy.calls.Add(call.Target != null && map.TryGetValue(call.Target, out object target)
+                        ? (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), target, call.Method)
+                        : call);
                 }
                 return copy;
             }
-            if (v is Array arr)
+            if (value is Array array)
             {
-                var copy = (Array)arr.Clone();
+                var copy = (Array)array.Clone();
                 for (int i = 0; i < copy.Length; i++)
                 {
                     copy.SetValue(MapValue(copy.GetValue(i), map), i);
                 }
                 return copy;
             }
-            if (v is IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
             {
-                var copy = (IList)Activator.CreateInstance(v.GetType());
-                foreach (object x in list)
+                var copy = (IList)Activator.CreateInstance(value.GetType());
+                foreach (object item in list)
                 {
-                    copy.Add(MapValue(x, map));
+                    copy.Add(MapValue(item, map));
                 }
                 return copy;
             }
-            return v;
+            return value;
         }
 
         /// <summary>
@@ -191,14 +186,14 @@ namespace UnityEngine
             }
             list = new List<FieldInfo>();
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type current = type; current != typeof(MonoBehaviour) && current != typeof(Behaviour) && current != typeof(Component); current = current.BaseType)
             {
-                bool engine = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
-                foreach (FieldInfo f in t.GetFields(flags))
+                bool engine = current.Namespace != null && current.Namespace.StartsWith("UnityEngine");
+                foreach (FieldInfo field in current.GetFields(flags))
                 {
-                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    if (!field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute)) && (engine || field.IsPublic || field.IsDefined(typeof(SerializeField))))
                     {
-                        list.Add(f);
+                        list.Add(field);
                     }
                 }
             }

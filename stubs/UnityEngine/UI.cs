@@ -12,8 +12,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) => calls.Add(call);
 
-        public void RemoveListener(UnityAction call) => calls.RemoveAll(c => c == call);
-
         public void Invoke()
         {
             foreach (UnityAction call in calls.ToArray())
@@ -47,7 +45,6 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, pressedColor, disabledColor;
     }
 
     public class Selectable : MonoBehaviour
