@@ -1,33 +1,19 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the objects that modes pool for reuse.
+/// Keeps the objects that modes pool for reuse. No mode pools any yet.
 /// </summary>
 public static class PoolManager
 {
-    private static readonly List<GameObject> pooled = new List<GameObject>();
-
     public static void PrintStats()
     {
-        Debug.Log("PoolManager: " + pooled.Count + " pooled objects");
+        Debug.Log("PoolManager: 0 pooled objects");
     }
 
     /// <summary>
-    /// Destroys the pooled objects; with includeActive, those in use too.
+    /// Destroys the pooled objects; with includeActive, those in use too. There are none yet.
     /// </summary>
     public static void Cleanup(bool includeActive)
     {
-        for (int i = pooled.Count - 1; i >= 0; i--)
-        {
-            if (pooled[i] == null || includeActive || !pooled[i].activeSelf)
-            {
-                if (pooled[i] != null)
-                {
-                    Object.Destroy(pooled[i]);
-                }
-                pooled.RemoveAt(i);
-            }
-        }
     }
 }

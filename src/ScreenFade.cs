@@ -4,11 +4,10 @@ using UnityEngine;
 
 /// <summary>
 /// Fades the screen between two colours. Fades run on unscaled time, so a paused game still fades.
+/// There is no renderer, so only the fade's timing, audio and callbacks are kept.
 /// </summary>
 public class ScreenFade : MonoBehaviour
 {
-    public Color CurrentColor;
-
     private static ScreenFade instance;
 
     /// <summary>
@@ -22,17 +21,16 @@ public class ScreenFade : MonoBehaviour
             instance = FindObjectOfType<ScreenFade>();
         }
 
-        instance.StartCoroutine(instance.fade(from, to, duration, delay, onFinished, onStart, audio, targetVolume));
+        instance.StartCoroutine(instance.fade(duration, delay, onFinished, onStart, audio, targetVolume));
     }
 
-    private IEnumerator fade(Color from, Color to, float duration, float delay, Action onFinished, Action onStart, AudioSource audio, float targetVolume)
+    private IEnumerator fade(float duration, float delay, Action onFinished, Action onStart, AudioSource audio, float targetVolume)
     {
         if (onStart != null)
         {
             onStart();
         }
 
-        CurrentColor = from;
         float startVolume = audio != null ? audio.volume : 0;
         float elapsed = -delay;
 
@@ -42,7 +40,6 @@ public class ScreenFade : MonoBehaviour
             elapsed += Time.unscaledDeltaTime;
 
             float t = duration > 0 ? Mathf.Min(1, Mathf.Max(0, elapsed / duration)) : 1;
-            CurrentColor = new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t, from.a + (to.a - from.a) * t);
             if (audio != null)
             {
                 audio.volume = startVolume + (targetVolume - startVolume) * t;
