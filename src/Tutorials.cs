@@ -31,7 +31,7 @@ public class Tutorials : MonoBehaviour
     public static void Hide()
     {
         Tutorials t = get();
-        GameObject overlay = t.shown ?? t.hiddenTemporarily;
+        GameObject overlay = t.shown != null ? t.shown : t.hiddenTemporarily;
         if (overlay != null)
         {
             overlay.SetActive(false);
