@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,8 +8,6 @@ public class CabinTests
 {
     private static readonly string[] back = { "call Cabin OnDoorClicked", "wait 3", "Pause", "wait 1", "EnterCabin", "wait 1.5" };
 
-    private static Action seed(params string[] pairs) => () => GameServer.Update(pairs.Select(p => p.Split('=')[0]).ToList(), pairs.Select(p => int.Parse(p.Split('=')[1])).ToList(), 0, 0, false, out _, out _);
-
     private static T find<T>() where T : Object => Object.FindObjectOfType<T>();
 
     private static bool[] hands(int overlay) => find<Tutorials>().transform.GetChild(overlay).Cast<Transform>().Select(h => h.gameObject.activeSelf).ToArray();
@@ -20,7 +17,7 @@ public class CabinTests
     [Fact]
     public void Activation()
     {
-        Game.Start(null, seed("itemStates.LC_F-BOMB.Locked=0", "itemStates.WP_NAILGUN.Locked=0", "missionStates.M1.2.Accomplished=1", "missionStates.M1.3.Accomplished=1"));
+        Game.Start(null, () => Game.Seed("itemStates.LC_F-BOMB.Locked=0", "itemStates.WP_NAILGUN.Locked=0", "missionStates.M1.2.Accomplished=1", "missionStates.M1.3.Accomplished=1"));
         AdManager.VideoReady = false;
         Game.Run("ShowIntro", "wait 10");
         Assert.Contains("NailgunTutorial4\nwindow CabinHUD (top):  ; buttons: (StoreSign), (SettingButton), (SpellBookOpen), (HealthPacks), (DeaditeOff), (RabbitsFoot), (FBomb)\ncabin:  ; buttons: Nailgun, (DoorTrigger)", Game.Screen);
@@ -36,7 +33,7 @@ public class CabinTests
     [Fact]
     public void TutorialsShowUntilDoneWithLocksAndHands()
     {
-        Game.Start(null, seed("itemStates.LC_RABBITS_FOOT.Locked=0", "itemStates.LC_F-BOMB.Locked=0"));
+        Game.Start(null, () => Game.Seed("itemStates.LC_RABBITS_FOOT.Locked=0", "itemStates.LC_F-BOMB.Locked=0"));
         Game.Run("ShowIntro", "wait 10");
         Assert.Matches(@"RunTutorial\n.*\(FBomb\)\ncabin:  ; buttons: DoorTrigger", Game.Screen);
         Game.Run(back);
@@ -110,7 +107,7 @@ public class CabinTests
     [Fact]
     public void HubButtons()
     {
-        Game.Start(null, seed("blood=100"));
+        Game.Start(null, () => Game.Seed("blood=100"));
         Game.Run("ShowIntro", "wait 10");
         Game.Run(back);
         Assert.Contains("NailgunTutorial1\nwindow CabinHUD (top):  ; buttons: StoreSign, (SettingButton)", Game.Screen);

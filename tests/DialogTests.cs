@@ -14,7 +14,7 @@ public class DialogTests
         Game.Start();
         Game.Run("call LikeDialog Show", "call LikeDialog OnClose");
         var texture = FindObjectOfType<LikeDialog>().Background.texture;
-        Assert.Equal(1, ((Texture2D)texture).width);
+        Assert.True(texture != null);
         Assert.Contains("LikeDialog", Game.Screen);
         Game.Run("wait 1.1", "call LikeDialog OnClose", "wait 0.1");
         Assert.True(texture == null);

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -67,7 +66,7 @@ public class FlowTests
     [Fact]
     public void DeathCountsDownAndReviveGoesOn()
     {
-        Game.Start(null, () => GameServer.Update(new List<string> { "tokens" }, new List<int> { 20 }, 0, 0, false, out _, out _));
+        Game.Start(null, () => Game.Seed("tokens=20"));
         Game.Run("ShowIntro", "wait 10", "StartGame", "wait 2", "call vp_FPPlayerDamageHandler Damage 200", "wait 0.1");
         Assert.Contains("window ReviveDialog (top): (4)", Game.Screen);
         Game.Run("wait 3");

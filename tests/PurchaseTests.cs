@@ -13,8 +13,7 @@ public class PurchaseTests
 
     static void Start(string seed, params string[] run)
     {
-        var p = seed.Split(' ').Select(s => s.Split('='));
-        Game.Start(seed: () => GameServer.Update(p.Select(s => s[0]).ToList(), p.Select(s => int.Parse(s[1])).ToList(), 0, 0, false, out _, out _));
+        Game.Start(seed: () => Game.Seed(seed.Split(' ')));
         Game.Run(run);
     }
 
@@ -75,7 +74,9 @@ public class PurchaseTests
         t.SetLockStatus("WP_NAILGUN", false);
         t.ObjectiveCompleteStatus(1, 2, true);
         t.MissionCompleteStatus(1, true);
-        t.Execute(false, ok => Assert.False(ok));
+        bool? accepted = null;
+        t.Execute(false, ok => accepted = ok);
+        Assert.False(accepted);
         var m = MissionManager.GetMissionSet(0);
         Assert.Contains("refused update [itemStates.WP_NAILGUN.Locked=0, itemStates.WP_REVOLVER.CurrentLevel=2", Game.Log);
         Assert.Equal((500, 2, false, false), (GameData.Blood, notified, m.Missions[1].Accomplished, m.RewardCollected));
@@ -109,7 +110,10 @@ public class PurchaseTests
         Assert.Equal("x50 x20 Free $0.99", string.Join(" ", c.Select(x => x.Text.text)));
         Assert.Equal(new[] { SpellBook.bloodSprite, SpellBook.tokenSprite, SpellBook.adSprite }, c.Take(3).Select(x => x.CurrencyImage.sprite));
         Assert.False(c[3].CurrencyImage.gameObject.activeSelf);
-        for (int i = 0; i < 3; i++) Buy("Revolver");
+        for (int i = 0; i < 3; i++)
+        {
+            Buy("Revolver");
+        }
         Assert.False(c[0].gameObject.activeSelf);
     }
 
@@ -118,10 +122,19 @@ public class PurchaseTests
     {
         Start("blood=100");
         var t = new GameTransaction();
-        foreach (var (id, n) in new[] { ("WP_BOOMSTICK", 1), ("WP_BOOMSTICK", 0), ("WP_REVOLVER", 0) }) t.SetLockStatus(id, n == 1);
-        foreach (var (id, n) in new[] { ("WP_REVOLVER", 2), ("WP_REVOLVER", 5), ("WP_NAILGUN", -1), ("TR_REVIVE", 1) }) t.AdjustLevel(id, n);
-        t.AddCustomProperty("x", 1); t.AddCustomProperty("x", 2);
-        t.BloodAdjustment(30); t.BloodAdjustment(-10); t.TokenAdjustment(5);
+        foreach (var (id, locked) in new[] { ("WP_BOOMSTICK", true), ("WP_BOOMSTICK", false), ("WP_REVOLVER", false) })
+        {
+            t.SetLockStatus(id, locked);
+        }
+        foreach (var (id, levels) in new[] { ("WP_REVOLVER", 2), ("WP_REVOLVER", 5), ("WP_NAILGUN", -1), ("TR_REVIVE", 1) })
+        {
+            t.AdjustLevel(id, levels);
+        }
+        t.AddCustomProperty("x", 1);
+        t.AddCustomProperty("x", 2);
+        t.BloodAdjustment(30);
+        t.BloodAdjustment(-10);
+        t.TokenAdjustment(5);
         t.Execute(false, null);
         Assert.Contains("accepted update [itemStates.WP_BOOMSTICK.Locked=0, itemStates.WP_REVOLVER.CurrentLevel=3, x=2, blood=120, tokens=5] cost 0", Game.Log);
         Assert.Equal((3, 1), (GameData.GetItem("WP_REVOLVER").CurrentLevel, GameData.GetItem("TR_REVIVE").CurrentLevel));

@@ -8,8 +8,8 @@ using Object = UnityEngine.Object;
 public class SpellBookTests
 {
     // "M2": set 2's reward collected, "M2.3": its objective 3 done, "tokens": 50.
-    static Action Seed(params string[] p) => () => GameServer.Update(p.Select(x => x[0] != 'M' ? x : "missionStates." + x
-        + (x.Contains('.') ? ".Accomplished" : ".RewardCollected")).ToList(), p.Select(x => x == "tokens" ? 50 : 1).ToList(), 0, 0, false, out _, out _);
+    static Action Seed(params string[] shorthands) => () => Game.Seed(shorthands.Select(shorthand => shorthand[0] != 'M' ? shorthand + "=" + (shorthand == "tokens" ? 50 : 1)
+        : "missionStates." + shorthand + (shorthand.Contains('.') ? ".Accomplished=1" : ".RewardCollected=1")).ToArray());
 
     static void Open(Action seed = null, bool debug = false)
     {
@@ -17,12 +17,12 @@ public class SpellBookTests
         Do("ShowIntro", "wait 10", "call SpellBook Show false");
     }
 
-    const string L = "call MissionPages ScrollLeft", R = "call MissionPages ScrollRight", Back = "call SpellBook onBackButton";
+    const string ScrollLeft = "call MissionPages ScrollLeft", ScrollRight = "call MissionPages ScrollRight", Back = "call SpellBook onBackButton";
     static void Do(params string[] c) => Game.Run(c.Append("wait 0.1").ToArray());
     static void Has(string s) => Assert.Contains(s, Game.Screen);
     static void No(string s) => Assert.DoesNotContain(s, Game.Screen);
     static MissionEntry[] Entries => Object.FindObjectOfType<Missionboard>().GetComponentsInChildren<MissionEntry>();
-    static Mission M(int s, int o) => MissionManager.GetMissionSet(s - 1).Missions[o - 1];
+    static Mission GetMission(int set, int objective) => MissionManager.GetMissionSet(set - 1).Missions[objective - 1];
     static void Tap(GameObject o) => o.GetComponent<Button>().onClick.Invoke();
 
     [Fact]
@@ -58,7 +58,7 @@ public class SpellBookTests
         Open(null, true);
         Tap(Object.FindObjectOfType<SpellBook>().DebugSkipButton);
         Assert.Contains("M1.3.Accomplished=1, missionStates.M1.RewardCollected=1, blood=50", Game.Log);
-        Do(L, L, R, R, R, R);
+        Do(ScrollLeft, ScrollLeft, ScrollRight, ScrollRight, ScrollRight, ScrollRight);
         Has("Mission 4 |");
         Has("PreviousButton, CollectButton");
         Do("key Escape");
@@ -72,7 +72,7 @@ public class SpellBookTests
     public void RunWithReviveCompletesSetThenCollectAndContinue()
     {
         Game.Start();
-        Assert.True(M(1, 1).Accomplished && !M(1, 2).Accomplished);
+        Assert.True(GetMission(1, 1).Accomplished && !GetMission(1, 2).Accomplished);
         Do("ShowIntro", "wait 10", "StartGame", "wait 2", "Die", "wait 1", "Revive", "wait 6", "Pause", "EnterCabin", "wait 2", "call SpellBook Show false");
         Has("Mission 1 | 30 m | 0:06 |");
         Has("AwardButton \"Collect the reward\", CollectButton \"Collect\"");
@@ -80,14 +80,14 @@ public class SpellBookTests
         Has("blood 50, tokens 10");
         Has("Mission 2 |");
         Has("(ScoresButton)");
-        Assert.False(M(2, 2).Accomplished || M(2, 1).Accomplished);
-        Do(L);
+        Assert.False(GetMission(2, 2).Accomplished || GetMission(2, 1).Accomplished);
+        Do(ScrollLeft);
         Has("Brutes ; buttons: NextButton, CollectButton \"Continue\"");
         Do("call MissionPages OnCollect");
         No("window SpellBook");
         Assert.Equal(1, MissionManager.CurrentMissionSet);
         Do("StartGame", "wait 1", "Die", "wait 1", "Revive", "wait 3", "Pause", "EnterCabin", "wait 2");
-        Assert.True(M(2, 2).Accomplished);
+        Assert.True(GetMission(2, 2).Accomplished);
     }
 
     [Fact]
@@ -100,8 +100,8 @@ public class SpellBookTests
             Assert.Equal(n, Entries.Count(e => e.CompleteMark.activeSelf));
             Assert.Equal("Achieved " + (n - 1), Entries[n - 1].Audio.clip.name);
         }
-        Do(R);
-        Assert.True(Entries[0].CompleteMark.activeSelf && !M(2, 1).AnimationPlayed);
+        Do(ScrollRight);
+        Assert.True(Entries[0].CompleteMark.activeSelf && !GetMission(2, 1).AnimationPlayed);
     }
 
     [Fact]
@@ -109,10 +109,10 @@ public class SpellBookTests
     {
         Open(Seed("M1", "M2", "tokens"));
         Tap(Entries[2].Skip.gameObject);
-        Assert.True(M(3, 3).Accomplished && !M(3, 2).Accomplished && GameData.Tokens == 40);
+        Assert.True(GetMission(3, 3).Accomplished && !GetMission(3, 2).Accomplished && GameData.Tokens == 40);
         Assert.Contains("M3.3.Accomplished=1] cost 0 blood 10 tokens", Game.Log);
         Tap(Entries[1].RateButton);
-        Assert.True(M(3, 2).Accomplished);
+        Assert.True(GetMission(3, 2).Accomplished);
     }
 
     [Fact]
@@ -133,12 +133,12 @@ public class SpellBookTests
     {
         Open(Seed("M1", "M2", "M3", "M4"));
         Has("Coming soon ;");
-        Do(L);
+        Do(ScrollLeft);
         Has("Mission 4 |");
         Has("NextButton");
-        Do(L, R);
+        Do(ScrollLeft, ScrollRight);
         Has("Coming soon");
-        Assert.Equal("GenericSprite", SpellBook.GetMissionSprite(M(4, 3)).name);
+        Assert.Equal("GenericSprite", SpellBook.GetMissionSprite(GetMission(4, 3)).name);
         var charm = new Mission { Type = MissionType.Passed, Variable = new MissionVariable { Type = VariableType.Charms } };
         Assert.Equal("WeaponSprite", SpellBook.GetMissionSprite(charm).name);
     }
