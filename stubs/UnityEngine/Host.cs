@@ -130,10 +130,6 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The components of g and its children, depth-first. Unless all, inactive ones are skipped,
-        /// but for those of the top object the search is made on.
-        /// </summary>
-        /// <summary>
         /// The components of gameObject and its children, depth-first. Unless all, inactive ones are
         /// skipped, but for those of the top object that the search is made on.
         /// </summary>
