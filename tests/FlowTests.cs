@@ -35,7 +35,7 @@ public class FlowTests
         Assert.EndsWith("snapshot: Paused", Game.Log.Trim());
         Game.Run("Resume", "wait 1");
         Assert.EndsWith("snapshot: Playing", Game.Log.Trim());
-        Assert.True(Run.GameTime > 1.9f && Run.Distance > 9);
+        Assert.Equal((2, 10), (Run.GameTime, Run.Distance));
     }
 
     [Fact]

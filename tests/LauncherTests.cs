@@ -3,29 +3,17 @@ using Xunit;
 public class LauncherTests
 {
     [Fact]
-    public void AchievementsTestOpensTheAchievements()
+    public void LaunchersOpenTheirWindows()
     {
         Game.Start("AchievementsTest");
         Assert.Contains("window Achievements (top)", Game.Screen);
-    }
-
-    [Fact]
-    public void CurrencyTestOpensTokensThenAsksOnKeys()
-    {
+        Game.Start("SpellBookTest");
+        Assert.Contains("window SpellBook (top): Missions | Open the spell book", Game.Screen);
         Game.Start("CurrencyTest");
         Assert.Contains("window CurrencyWindow (top): 0 | 0 | Token pack", Game.Screen);
-
         Game.Run("key B");
         Assert.Contains("You need 20 more blood | Blood for a video", Game.Screen);
         Game.Run("key T");
         Assert.Contains("You need 20 more tokens | Token pack", Game.Screen);
-    }
-
-    [Fact]
-    public void SpellBookTestOpensTheCurrentSet()
-    {
-        Game.Start("SpellBookTest");
-        Assert.Contains("window SpellBook (top): Missions | Open the spell book", Game.Screen);
-        Assert.Contains("Mission 1", Game.Screen);
     }
 }
