@@ -111,7 +111,10 @@ namespace UnityEngine
             var list = new List<Component>();
             foreach (Transform root in roots)
             {
-                Collect(root.gameObject, false, list, false);
+                if (root.gameObject.activeInHierarchy)
+                {
+                    Collect(root.gameObject, false, list, true);
+                }
             }
             return list;
         }
@@ -131,16 +134,20 @@ namespace UnityEngine
 
         /// <summary>
         /// The components of gameObject and its children, depth-first. Unless all, inactive ones are
-        /// skipped, but for those of the top object that the search is made on.
+        /// skipped, but for those of the top object that the search is made on; below the top, an
+        /// object's own flag tells, as its parent is known to be active.
         /// </summary>
         internal static void Collect(GameObject gameObject, bool all, List<Component> list, bool top)
         {
-            if (all || top || gameObject.activeInHierarchy)
+            if (all || top || gameObject.activeSelf)
             {
                 list.AddRange(gameObject.components);
-                foreach (Transform child in gameObject.transform.children)
+                if (all || !top || gameObject.activeInHierarchy)
                 {
-                    Collect(child.gameObject, all, list, false);
+                    foreach (Transform child in gameObject.transform.children)
+                    {
+                        Collect(child.gameObject, all, list, false);
+                    }
                 }
             }
         }
