@@ -58,7 +58,7 @@ public class GameImplementation : UFPSBehaviour, GameInterface
     /// </summary>
     public void Prepare(bool continuing)
     {
-        if (continuing && State && carried && carried != State)
+        if (continuing && State && carried)
         {
             State.Distance = carried.Distance;
             State.GameTime = carried.GameTime;
