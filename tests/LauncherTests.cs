@@ -9,6 +9,7 @@ public class LauncherTests
         Assert.Contains("window Achievements (top)", Game.Screen);
         Game.Start("SpellBookTest");
         Assert.Contains("window SpellBook (top): Missions | Open the spell book", Game.Screen);
+        Assert.Contains("Mission 1", Game.Screen);
         Game.Start("CurrencyTest");
         Assert.Contains("window CurrencyWindow (top): 0 | 0 | Token pack", Game.Screen);
         Game.Run("key B");
