@@ -325,8 +325,8 @@ public class CabinHUD : WindowBase
 
         ShopWindow.ShowLuckyCharms(firstCharmPercentage, showHand, null);
 
-        if (Tutorials.BoostTutorial2()) {
-            Tutorials.BoostTutorial2();
+        if (!showHand) {
+            Tutorials.ShowBoostTutorial2();
         }
     }
 

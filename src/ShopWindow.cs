@@ -36,8 +36,7 @@ public class ShopWindow : WindowBase
     }
 
     /// <summary>
-    /// Opens the charms scrolled to firstCharmPercentage. Without the shop's hand, the boost
-    /// tutorial's shop step shows its own.
+    /// Opens the charms scrolled to firstCharmPercentage, with or without the shop's hand.
     /// </summary>
     public static void ShowLuckyCharms(float firstCharmPercentage, bool showHand, Action closeAction)
     {
@@ -45,10 +44,6 @@ public class ShopWindow : WindowBase
         if (shop)
         {
             shop.open("Charms", firstCharmPercentage, showHand, closeAction);
-            if (!showHand)
-            {
-                Tutorials.ShowBoostTutorial2();
-            }
         }
     }
 
