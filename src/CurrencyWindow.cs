@@ -91,8 +91,8 @@ public class CurrencyWindow : WindowBase {
     protected override void onCancelWindow()
     {
         // Back is ignored while a purchase is running. The page's own back button follows the same
-        // rule.
-        if (!currencyPage.TransactionInProgress) {
+        // rule. Before the page is built, back just closes the empty window.
+        if (!currencyPage || !currencyPage.TransactionInProgress) {
             UISounds.Back();
             HideWindow();
         }
