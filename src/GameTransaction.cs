@@ -294,6 +294,8 @@ public class GameTransaction
                 // becomes 5.
                 newLevel = Mathf.Min(newLevel, item.TotalLevels);
                 newLevel = Mathf.Max(0, newLevel);
+                // Kept as the change actually applied, which cancelTransaction undoes.
+                levelAdjustment[itemId] = newLevel - currentLevel;
                 
                 if (item.CurrentLevel != newLevel)
                 {
@@ -333,6 +335,11 @@ public class GameTransaction
                     m.SetAccomplished(objectiveComplete);
                     paths.Add(string.Format("missionStates.M{0}.Accomplished", okey));
                     values.Add(objectiveComplete ? 1 : 0);
+                }
+                else
+                {
+                    // Unchanged, so cancelTransaction leaves it as it is.
+                    objectiveCompleteStatus.Remove(okey);
                 }
             }
         }
@@ -419,8 +426,8 @@ public class GameTransaction
                 int change = levelAdjustment [itemId];
                 Item item = GameData.GetItem (itemId);
                 int currentLevel = item.CurrentLevel;
-                // The level delta is subtracted from the current level and then clamped to the
-                // same 0..TotalLevels bounds.
+                // The delta that prepareTransaction applied is subtracted from the current level
+                // and then clamped to the same 0..TotalLevels bounds.
                 int originalLevel = currentLevel - change;
                 
                 originalLevel = Mathf.Min(originalLevel, item.TotalLevels);
