@@ -229,7 +229,7 @@ public class MissionPages : MonoBehaviour
             if (!set.RewardCollected)
             {
                 // One transaction grants the reward and marks objectives 1 to 3 complete.
-                GameTransaction transaction = GameData.GetRewardTransaction(new Reward[] { current.Reward }, set.Set);
+                GameTransaction transaction = GameData.GetRewardTransaction(new Reward[] { set.Reward }, set.Set);
 
                 // Set all the kills...
                 transaction.ObjectiveCompleteStatus(set.Set, 1, true);
@@ -279,8 +279,9 @@ public class MissionPages : MonoBehaviour
             || (currentIsActive && !GameSettings.DebugMode);
         }
 
-        // Interactable is reset because DisableButtons clears it.
-        PreviousButton.SetActive(MissionManager.CurrentMissionSet != 0);
+        // Interactable is reset because DisableButtons clears it. From the coming-soon page,
+        // Previous goes back to the current set, whichever it is.
+        PreviousButton.SetActive(MissionManager.CurrentMissionSet != 0 || displayComingSoon());
         PreviousButton.GetComponent<Button>().interactable = true;
 
         NextButton.SetActive(!disableNext);

@@ -138,6 +138,8 @@ public class SpellBookTests
         Has("NextButton");
         Do(ScrollLeft, ScrollRight);
         Has("Coming soon");
+        Do(ScrollLeft, ScrollLeft, ScrollLeft, ScrollLeft, Back, "call SpellBook Show false");
+        Has("Coming soon ; buttons: (AwardButton \"Complete the set\"), PreviousButton,");
         Assert.Equal("GenericSprite", SpellBook.GetMissionSprite(GetMission(4, 3)).name);
         var charm = new Mission { Type = MissionType.Passed, Variable = new MissionVariable { Type = VariableType.Charms } };
         Assert.Equal("WeaponSprite", SpellBook.GetMissionSprite(charm).name);
