@@ -102,6 +102,7 @@ public class LikeDialog : WindowBase
             yield return www;
 
             texture = www.textureNonReadable;
+            www.Dispose();
         } else {
             // Load it straight from disk
             byte[] data = File.ReadAllBytes(filePath);

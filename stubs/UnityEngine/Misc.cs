@@ -170,6 +170,11 @@ namespace UnityEngine
                 return data != null && texture.LoadImage(data, true) ? texture : null;
             }
         }
+
+        /// <summary>Nothing native is held here.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public class TextAsset : Object
