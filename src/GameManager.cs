@@ -349,13 +349,13 @@ public class GameManager : UFPSBehaviour
         {
             string modeName = gameMode.ToString();
             
-            gameContent = Instantiate(Resources.Load<GameObject>(modeName + "/Game")) as GameObject;
-            game = gameContent.GetComponentInChildren<GameImplementation>() as GameInterface;
+            gameContent = Instantiate(Resources.Load<GameObject>(modeName + "/Game"));
+            game = gameContent.GetComponentInChildren<GameImplementation>();
             gameContent.name = "Mode" + modeName;
             
             // The skybox is instantiated, so unloadGameMode destroys this copy and not the loaded
             // asset.
-            skybox = Instantiate(Resources.Load<Material>(modeName + "/Skybox")) as Material;            
+            skybox = Instantiate(Resources.Load<Material>(modeName + "/Skybox"));            
             RenderSettings.skybox = skybox;
             
             if (game != null)
