@@ -31,7 +31,7 @@ public class MessageDialog : WindowBase
     public static void Show(string dialogKey, Action<bool> closeAction = null) {
         MessageDialog window = WindowBase.GetWindow("MessageDialog") as MessageDialog;
 
-        if (window && window != null) {
+        if (window) {
             window.populate(dialogKey);
             window.callback = closeAction;
             // The window's close action is onResult, which passes the chosen result to
