@@ -317,12 +317,12 @@ public class GameTransaction
             var keys = objectiveCompleteStatus.Keys.ToArray();
             for (int i = 0; i < keys.Length; i++)
             {
-                string okey = keys[i];
-                bool objectiveComplete = objectiveCompleteStatus[okey];
+                string objectiveKey = keys[i];
+                bool objectiveComplete = objectiveCompleteStatus[objectiveKey];
                 
                 // Keys are "mission.objective", both 1-based. "2.3" reads mission set index 1,
                 // Missions[2], and sends path "missionStates.M2.3.Accomplished".
-                var parts = okey.Split('.');
+                var parts = objectiveKey.Split('.');
                 int mission = int.Parse(parts[0]);
                 int objective = int.Parse(parts[1]);
                 
@@ -333,13 +333,13 @@ public class GameTransaction
                     AnalyticsManager.LogObjectiveComplete(mission, objective);
                                         
                     m.SetAccomplished(objectiveComplete);
-                    paths.Add(string.Format("missionStates.M{0}.Accomplished", okey));
+                    paths.Add(string.Format("missionStates.M{0}.Accomplished", objectiveKey));
                     values.Add(objectiveComplete ? 1 : 0);
                 }
                 else
                 {
                     // Unchanged, so cancelTransaction leaves it as it is.
-                    objectiveCompleteStatus.Remove(okey);
+                    objectiveCompleteStatus.Remove(objectiveKey);
                 }
             }
         }
@@ -401,10 +401,10 @@ public class GameTransaction
             var keys = objectiveCompleteStatus.Keys.ToArray();
             for (int i = 0; i < keys.Length; i++)
             {
-                string okey = keys[i];
-                bool objectiveComplete = objectiveCompleteStatus [okey];
+                string objectiveKey = keys[i];
+                bool objectiveComplete = objectiveCompleteStatus [objectiveKey];
                 
-                var parts = okey.Split ('.');
+                var parts = objectiveKey.Split ('.');
                 int mission = int.Parse (parts [0]);
                 int objective = int.Parse (parts [1]);
                 
@@ -485,10 +485,10 @@ public class GameTransaction
             var keys = objectiveCompleteStatus.Keys.ToArray();
             for (int i = 0; i < keys.Length; i++)
             {
-                string okey = keys[i];
-                bool objectiveComplete = objectiveCompleteStatus[okey];
+                string objectiveKey = keys[i];
+                bool objectiveComplete = objectiveCompleteStatus[objectiveKey];
                 
-                var parts = okey.Split('.');
+                var parts = objectiveKey.Split('.');
                 int mission = int.Parse(parts[0]);
                 int objective = int.Parse(parts[1]);
 
